@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Microsoft.Office.DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Packaging;
 using System.Xml;
 using System.IO;
 
@@ -123,16 +123,14 @@ namespace Demo04
                                             {
                                                 ttext += temp.InnerText;
                                             }
-                                            // The Title paragraph's text replaces the running
-                                            // title before the pending list is flushed. Any list
-                                            // gathered earlier is therefore shown under the new
-                                            // title.
-                                            title = ttext;
+                                            // The pending list is flushed under the running
+                                            // title before the Title paragraph's text replaces it.
                                             if (lnts.Count > 0)
                                             {
                                                 CreateSlide(pptDoc, "Title and Content", title, lnts);
                                                 lnts.Clear();
                                             }
+                                            title = ttext;
 
                                             CreateSlide(pptDoc, "Title Slide", ttext);
                                             break;
@@ -142,12 +140,12 @@ namespace Demo04
                                             {
                                                 ttext += temp.InnerText;
                                             }
-                                            title = ttext;
                                             if (lnts.Count > 0)
                                             {
                                                 CreateSlide(pptDoc, "Title and Content", title, lnts);
                                                 lnts.Clear();
                                             }
+                                            title = ttext;
                                             CreateSlide(pptDoc, "Title and Content", ttext);
                                             break;                                        
                                     }
@@ -331,7 +329,7 @@ namespace Demo04
             foreach (SlideLayoutPart slideLayoutPart in slideLayoutParts)
             {
                 tempXmlDoc = new XmlDocument(nt);
-                tempXmlDoc.Load(slideLayoutPart.GetStream());
+                using (Stream s = slideLayoutPart.GetStream()) tempXmlDoc.Load(s);
                 if (tempXmlDoc.SelectSingleNode(
                   "//p:cSld", nsManager).Attributes["name"].Value == slideLayoutName)
                 {
@@ -345,7 +343,7 @@ namespace Demo04
             // Link new slide to the presentation part
             XmlDocument presDoc = new XmlDocument(nt);
 
-            presDoc.Load(pptDoc.PresentationPart.GetStream());
+            using (Stream s = pptDoc.PresentationPart.GetStream()) presDoc.Load(s);
             XmlNode sldIdList = presDoc.SelectSingleNode("//p:sldIdLst", nsManager);
             // AppendChild writes after any sldId entries already present, so slides appear in the
             // order they are created. The id attribute comes from a counter that starts at 256 and
@@ -360,7 +358,7 @@ namespace Demo04
             newSlideId++;
             // The changed presentation XML is saved back into the part's stream. Without this step
             // the slide part would exist, but it would never be listed in the deck.
-            presDoc.Save(pptDoc.PresentationPart.GetStream());
+            using (Stream s = pptDoc.PresentationPart.GetStream()) presDoc.Save(s);
 
             return slidePart;
         }
@@ -402,7 +400,7 @@ namespace Demo04
             XmlDocument tempSlideXmlDoc = new XmlDocument(nt);
             // The slide XML is loaded again from the part, changed in memory, and then saved back
             // over the same stream.
-            tempSlideXmlDoc.Load(newSlidePart.GetStream());
+            using (Stream s = newSlidePart.GetStream()) tempSlideXmlDoc.Load(s);
 
             XmlNode titleNode = tempSlideXmlDoc.SelectSingleNode(
                "//p:sp//p:ph[@type='title' or @type='ctrTitle']", nsManager);
@@ -431,7 +429,7 @@ namespace Demo04
             writeContentToPart(newSlidePart, workingFolder + "TextSlide.xml");
 
             XmlDocument tempSlideXmlDoc = new XmlDocument(nt);
-            tempSlideXmlDoc.Load(newSlidePart.GetStream());
+            using (Stream s = newSlidePart.GetStream()) tempSlideXmlDoc.Load(s);
 
             XmlNode titleNode = tempSlideXmlDoc.SelectSingleNode(
                "//p:sp//p:ph[@type='title' or @type='ctrTitle']", nsManager);
@@ -454,7 +452,7 @@ namespace Demo04
             writeContentToPart(newSlidePart, workingFolder +"TableSlide.xml");
 
             XmlDocument tempSlideXmlDoc = new XmlDocument(nt);
-            tempSlideXmlDoc.Load(newSlidePart.GetStream());
+            using (Stream s = newSlidePart.GetStream()) tempSlideXmlDoc.Load(s);
 
             // Set title
             XmlNode titleNode = tempSlideXmlDoc.SelectSingleNode(
@@ -587,7 +585,7 @@ namespace Demo04
             writeContentToPart(newSlidePart, workingFolder + "ListSlide.xml");
 
             XmlDocument tempSlideXmlDoc = new XmlDocument(nt);
-            tempSlideXmlDoc.Load(newSlidePart.GetStream());
+            using (Stream s = newSlidePart.GetStream()) tempSlideXmlDoc.Load(s);
 
             // Set title
             XmlNode titleNode = tempSlideXmlDoc.SelectSingleNode(
