@@ -26,7 +26,10 @@ public class Demo04Tests
         MainDocumentPart main = doc.AddMainDocumentPart();
         ImagePart image = main.AddImagePart(ImagePartType.Png);
         image.FeedData(new MemoryStream(Convert.FromBase64String(Png)));
-        string body = Para("Title", "Report") + Para("Heading1", "Section One") + Item(0, "First") + Item(1, "Second")
+        // A drawing with no picture, such as a chart, stands inside the list and makes no slide.
+        string chart = "<w:p><w:r><w:drawing><wp:inline><wp:extent cx=\"914400\" cy=\"457200\"/><a:graphic>"
+            + "<a:graphicData uri=\"http://schemas.openxmlformats.org/drawingml/2006/chart\"/></a:graphic></wp:inline></w:drawing></w:r></w:p>";
+        string body = Para("Title", "Report") + Para("Heading1", "Section One") + Item(0, "First") + chart + Item(1, "Second")
             + Para("Heading1", "Tables")
             + "<w:tbl><w:tblGrid><w:gridCol w:w=\"1440\"/><w:gridCol w:w=\"2880\"/></w:tblGrid>"
             + "<w:tr>" + Cell("Merged", "<w:gridSpan w:val=\"2\"/>") + "</w:tr><w:tr>" + Cell("A") + Cell("B") + "</w:tr></w:tbl>"

@@ -39,6 +39,8 @@ public class Demo05Tests
         PackagePart slide = AddXml(pkg, "/ppt/slides/slide1.xml", "<sld/>");
         PackagePart image = pkg.CreatePart(new Uri("/ppt/media/image1.png", UriKind.Relative), "image/png");
         pkg.CreateRelationship(slide.Uri, TargetMode.Internal, MainType);
+        // A web-linked image comes first and is passed over for the image inside the package.
+        slide.CreateRelationship(new Uri("https://example.org/image1.png"), TargetMode.External, ImageType);
         slide.CreateRelationship(new Uri("../media/image1.png", UriKind.Relative), TargetMode.Internal, ImageType);
 
         Assert.Same(slide, Demo05._getPartByType(pkg, MainType));
@@ -60,7 +62,7 @@ public class Demo05Tests
                 "<Properties xmlns=\"http://schemas.openxmlformats.org/officeDocument/2006/extended-properties\">"
                 + "<Application>Writer</Application></Properties>");
         }
-        // The helpers leave the part streams open, so the package is read as the example opens it: read-only.
+        // The package is read as the example opens it: read-only.
         using Package pkg = Package.Open(stream, FileMode.Open, FileAccess.Read);
         PackagePart core = pkg.GetPart(new Uri("/docProps/core.xml", UriKind.Relative));
         PackagePart app = pkg.GetPart(new Uri("/docProps/app.xml", UriKind.Relative));

@@ -97,9 +97,9 @@ namespace Demo04
                     xmlDoc.XmlResolver = null;
                     xmlDoc.Load(document.MainDocumentPart.GetStream());
                     // Only direct children of w:body are visited, in document order: paragraphs,
-                    // tables and drawings. Paragraphs inside table cells are reached only through
-                    // the table slide.
-                    XmlNodeList nodelist = xmlDoc.SelectNodes("//w:body/w:p | //w:body/w:tbl | //w:body/w:drawing", nsManager);
+                    // tables and drawings with an embedded picture. Paragraphs inside table cells
+                    // are reached only through the table slide.
+                    XmlNodeList nodelist = xmlDoc.SelectNodes("//w:body/w:p | //w:body/w:tbl | //w:body/w:drawing[.//a:blip/@r:embed]", nsManager);
                     string title = "";
                     List<listNode> lnts = new List<listNode>();
                     foreach (XmlNode node in nodelist)
@@ -200,7 +200,8 @@ namespace Demo04
                                     }
                                     // Pictures are checked in every run, so inline images inside a
                                     // paragraph each get their own slide under the current title.
-                                    XmlNodeList drawingNodes = runNodes[i].SelectNodes("w:drawing", nsManager);
+                                    // Drawings with no embedded picture, such as charts, are skipped.
+                                    XmlNodeList drawingNodes = runNodes[i].SelectNodes("w:drawing[.//a:blip/@r:embed]", nsManager);
                                     foreach (XmlNode drawingNode in drawingNodes)
                                     {
                                         if (lnts.Count > 0)
@@ -225,7 +226,8 @@ namespace Demo04
                                         // The image type is taken from the part's file extension.
                                         // Extensions that are not known fall back to Bmp.
                                         contentType = contentType.Substring(contentType.LastIndexOf('.') + 1);
-                                        CreateSlide(pptDoc, "Title and Content", title, imageP.GetStream(), cx, cy, ConvertToImagePartType(contentType));
+                                        using (Stream imageStream = imageP.GetStream())
+                                            CreateSlide(pptDoc, "Title and Content", title, imageStream, cx, cy, ConvertToImagePartType(contentType));
 
                                     }
                                 }
@@ -287,7 +289,8 @@ namespace Demo04
                                 OpenXmlPart img = document.MainDocumentPart.GetPartById(embedId);
                                 string extension = img.Uri.ToString();
                                 extension = extension.Substring(extension.LastIndexOf('.')+1);
-                                CreateSlide(pptDoc, "Title and Content", title, img.GetStream(), cx, cy, ConvertToImagePartType(extension));
+                                using (Stream imageStream = img.GetStream())
+                                    CreateSlide(pptDoc, "Title and Content", title, imageStream, cx, cy, ConvertToImagePartType(extension));
                                 
                                 break;
                         }
@@ -415,7 +418,7 @@ namespace Demo04
             // The template's blip is pointed at the relationship id of the image part that was
             // just added to this slide.
             tempSlideXmlDoc.SelectSingleNode("//a:blip", nsManager).Attributes["embed", relationshipNamespace].Value = newSlidePart.GetIdOfPart(iPart);
-            tempSlideXmlDoc.Save(newSlidePart.GetStream());  
+            using (Stream s = newSlidePart.GetStream()) tempSlideXmlDoc.Save(s);  
         }
 
 
@@ -435,7 +438,7 @@ namespace Demo04
                "//p:sp//p:ph[@type='title' or @type='ctrTitle']", nsManager);
             // Set the title of the new slide.
             titleNode.ParentNode.ParentNode.ParentNode.SelectSingleNode(@"p:txBody//a:t", nsManager).InnerText = slideTitle;
-            tempSlideXmlDoc.Save(newSlidePart.GetStream());
+            using (Stream s = newSlidePart.GetStream()) tempSlideXmlDoc.Save(s);
 
             return;
 
@@ -567,7 +570,7 @@ namespace Demo04
                     xw.WriteEndElement();
                 }
             }
-            tempSlideXmlDoc.Save(newSlidePart.GetStream()); 
+            using (Stream s = newSlidePart.GetStream()) tempSlideXmlDoc.Save(s); 
 
             return;
 
@@ -625,7 +628,7 @@ namespace Demo04
             }
 
 
-            tempSlideXmlDoc.Save(newSlidePart.GetStream());
+            using (Stream s = newSlidePart.GetStream()) tempSlideXmlDoc.Save(s);
 
             return;
 

@@ -45,12 +45,13 @@ namespace OpenXML_Demo05
         {
             PackagePart returnPart = null;
             // Same as the package-level overload, this takes the first match only and returns null
-            // when nothing matches.
+            // when nothing matches. External targets, such as web links, are skipped.
             foreach (PackageRelationship relationship in part.GetRelationshipsByType(type))
             {
                 // Relationships on a part hold targets relative to that part's folder, so they are
                 // resolved against the source part rather than the package root.
                 Uri uri = _getAbsoluteUri(relationship);
+                if (uri == null) continue;
                 returnPart = pkg.GetPart(uri);
                 break;
             }
@@ -77,7 +78,7 @@ namespace OpenXML_Demo05
             // With no resolver, external DTDs and entities referenced by the part are not fetched
             // during Load.
             xmlDoc.XmlResolver = null;
-            xmlDoc.Load(part.GetStream());
+            using (Stream s = part.GetStream()) xmlDoc.Load(s);
             // The property name goes into the XPath unprefixed, so callers must supply the
             // namespace prefix themselves, such as "dc:title". An unprefixed name matches nothing
             // and yields an empty string.
@@ -110,7 +111,7 @@ namespace OpenXML_Demo05
 
                 XmlDocument xmlDoc = new XmlDocument(nt);
                 xmlDoc.XmlResolver = null;
-                xmlDoc.Load(part.GetStream());
+                using (Stream s = part.GetStream()) xmlDoc.Load(s);
                 // The "d:" prefix is added here, so callers pass only the local name, such as
                 // "Application".
                 string selectString = string.Format(
@@ -181,8 +182,11 @@ namespace OpenXML_Demo05
                 relation.SourceUri.ToString().Substring(0, 
                 relation.SourceUri.ToString().LastIndexOf("/"));
 
-            if (targetUri.StartsWith("http://")) 
+            if (relation.TargetMode == TargetMode.External) 
             { return null; } 
+            // A target starting with "/" is already a path from the package root.
+            if (targetUri.StartsWith("/"))
+            { return new Uri(targetUri, UriKind.Relative); }
             System.String fileName = targetUri.Substring(targetUri.LastIndexOf("/") + 1);
 
             System.String partPath = targetUri.Substring(0, targetUri.LastIndexOf("/") + 1);
