@@ -101,7 +101,7 @@ namespace Demo04
                     // are reached only through the table slide.
                     XmlNodeList nodelist = xmlDoc.SelectNodes("//w:body/w:p | //w:body/w:tbl | //w:body/w:drawing[.//a:blip/@r:embed]", nsManager);
                     string title = "";
-                    List<listNode> lnts = new List<listNode>();
+                    List<listNode> listNodes = new List<listNode>();
                     foreach (XmlNode node in nodelist)
                     {
                         string ttext = "";
@@ -125,10 +125,10 @@ namespace Demo04
                                             }
                                             // The pending list is flushed under the running
                                             // title before the Title paragraph's text replaces it.
-                                            if (lnts.Count > 0)
+                                            if (listNodes.Count > 0)
                                             {
-                                                CreateSlide(pptDoc, "Title and Content", title, lnts);
-                                                lnts.Clear();
+                                                CreateSlide(pptDoc, "Title and Content", title, listNodes);
+                                                listNodes.Clear();
                                             }
                                             title = ttext;
 
@@ -140,10 +140,10 @@ namespace Demo04
                                             {
                                                 ttext += temp.InnerText;
                                             }
-                                            if (lnts.Count > 0)
+                                            if (listNodes.Count > 0)
                                             {
-                                                CreateSlide(pptDoc, "Title and Content", title, lnts);
-                                                lnts.Clear();
+                                                CreateSlide(pptDoc, "Title and Content", title, listNodes);
+                                                listNodes.Clear();
                                             }
                                             title = ttext;
                                             CreateSlide(pptDoc, "Title and Content", ttext);
@@ -160,10 +160,10 @@ namespace Demo04
                                 XmlNodeList runNodes = node.SelectNodes("w:r", nsManager);
                                 for (int i = 0; i < runNodes.Count; i++)
                                 {
-                                    XmlNode swRPR = runNodes[i].SelectSingleNode("w:rPr/w:rStyle", nsManager);
-                                    if (swRPR != null)
+                                    XmlNode runStyle = runNodes[i].SelectSingleNode("w:rPr/w:rStyle", nsManager);
+                                    if (runStyle != null)
                                     {
-                                        if (swRPR.Attributes["w:val"].Value.Equals("Heading1Char"))
+                                        if (runStyle.Attributes["w:val"].Value.Equals("Heading1Char"))
                                         {
                                             XmlNode wt = runNodes[i].SelectSingleNode("w:t", nsManager);
                                             if (wt != null) ttext += wt.InnerText;
@@ -173,10 +173,10 @@ namespace Demo04
                                         {
                                             if (!ttext.Trim().Equals(""))
                                             {
-                                                if (lnts.Count > 0)
+                                                if (listNodes.Count > 0)
                                                 {
-                                                    CreateSlide(pptDoc, "Title and Content", title, lnts);
-                                                    lnts.Clear();
+                                                    CreateSlide(pptDoc, "Title and Content", title, listNodes);
+                                                    listNodes.Clear();
                                                 }
                                                 title = ttext;
                                                 CreateSlide(pptDoc, "Title and Content", ttext);
@@ -188,10 +188,10 @@ namespace Demo04
                                     {
                                         if (!ttext.Trim().Equals(""))
                                         {
-                                            if (lnts.Count > 0)
+                                            if (listNodes.Count > 0)
                                             {
-                                                CreateSlide(pptDoc, "Title and Content", title, lnts);
-                                                lnts.Clear();
+                                                CreateSlide(pptDoc, "Title and Content", title, listNodes);
+                                                listNodes.Clear();
                                             }
                                             title = ttext;
                                             CreateSlide(pptDoc, "Title and Content", ttext);
@@ -204,10 +204,10 @@ namespace Demo04
                                     XmlNodeList drawingNodes = runNodes[i].SelectNodes("w:drawing[.//a:blip/@r:embed]", nsManager);
                                     foreach (XmlNode drawingNode in drawingNodes)
                                     {
-                                        if (lnts.Count > 0)
+                                        if (listNodes.Count > 0)
                                         {
-                                            CreateSlide(pptDoc, "Title and Content", title, lnts);
-                                            lnts.Clear();
+                                            CreateSlide(pptDoc, "Title and Content", title, listNodes);
+                                            listNodes.Clear();
                                         }
                                         XmlNode blipNode = drawingNode.SelectSingleNode(".//a:blip", nsManager);
                                         String relationshipId = blipNode.Attributes["r:embed"].Value;
@@ -222,12 +222,12 @@ namespace Demo04
                                             cy = System.Convert.ToInt32(extNode.Attributes["cy"].Value);
                                         }
                                         OpenXmlPart imageP = document.MainDocumentPart.GetPartById(relationshipId);
-                                        string contentType = imageP.Uri.ToString();
+                                        string imageExtension = imageP.Uri.ToString();
                                         // The image type is taken from the part's file extension.
                                         // Extensions that are not known fall back to Bmp.
-                                        contentType = contentType.Substring(contentType.LastIndexOf('.') + 1);
+                                        imageExtension = imageExtension.Substring(imageExtension.LastIndexOf('.') + 1);
                                         using (Stream imageStream = imageP.GetStream())
-                                            CreateSlide(pptDoc, "Title and Content", title, imageStream, cx, cy, ConvertToImagePartType(contentType));
+                                            CreateSlide(pptDoc, "Title and Content", title, imageStream, cx, cy, ConvertToImagePartType(imageExtension));
 
                                     }
                                 }
@@ -236,10 +236,10 @@ namespace Demo04
                                 // paragraph, where no later run was left to emit it.
                                 if (!ttext.Trim().Equals(""))
                                 {
-                                    if (lnts.Count > 0)
+                                    if (listNodes.Count > 0)
                                     {
-                                        CreateSlide(pptDoc, "Title and Content", title, lnts);
-                                        lnts.Clear();
+                                        CreateSlide(pptDoc, "Title and Content", title, listNodes);
+                                        listNodes.Clear();
                                     }
                                     title = ttext;
                                     CreateSlide(pptDoc, "Title and Content", ttext);
@@ -259,24 +259,24 @@ namespace Demo04
                                         {
                                             text += temp.InnerText;
                                         }
-                                        listNode lnt = new listNode(System.Convert.ToInt32(pPRilvl.Attributes["w:val"].Value), text);
-                                        lnts.Add(lnt);
+                                        listNode item = new listNode(System.Convert.ToInt32(pPRilvl.Attributes["w:val"].Value), text);
+                                        listNodes.Add(item);
                                     }
                                 }
                                 break;
                             case "w:tbl":
-                                if (lnts.Count > 0)
+                                if (listNodes.Count > 0)
                                 {
-                                    CreateSlide(pptDoc, "Title and Content", title, lnts);
-                                    lnts.Clear();
+                                    CreateSlide(pptDoc, "Title and Content", title, listNodes);
+                                    listNodes.Clear();
                                 }
                                 CreateSlide(pptDoc, "Title and Content", title, node);
                                 break;
                             case "w:drawing":
-                                if (lnts.Count > 0)
+                                if (listNodes.Count > 0)
                                 {
-                                    CreateSlide(pptDoc, "Title and Content", title, lnts);
-                                    lnts.Clear();
+                                    CreateSlide(pptDoc, "Title and Content", title, listNodes);
+                                    listNodes.Clear();
                                 }
                                 XmlNode blip = node.SelectSingleNode(".//a:blip", nsManager);
                                 String embedId = blip.Attributes["r:embed"].Value;
@@ -297,10 +297,10 @@ namespace Demo04
                        
                     }
                     // Items still pending at the end of the body are flushed under the last title.
-                    if (lnts.Count > 0)
+                    if (listNodes.Count > 0)
                     {
-                        CreateSlide(pptDoc, "Title and Content", title, lnts);
-                        lnts.Clear();
+                        CreateSlide(pptDoc, "Title and Content", title, listNodes);
+                        listNodes.Clear();
                     }
                 }
 
@@ -386,12 +386,12 @@ namespace Demo04
         // This method creates a new slide with a picture
         // using the PictureSlide.xml template and the specified slide layout.
         // The slide gets the given title and the picture with the given size.
-        private void CreateSlide(PresentationDocument pptDoc, string slideLayoutName, string slideTitle, System.IO.Stream imageStream, int cx, int cy, ImagePartType imagePart)
+        private void CreateSlide(PresentationDocument pptDoc, string slideLayoutName, string slideTitle, Stream imageStream, int cx, int cy, ImagePartType imagePartType)
         {
             SlidePart newSlidePart = CreateEmptySlide(pptDoc, slideLayoutName);
             
             // Add image part to the slide.
-            ImagePart iPart = newSlidePart.AddImagePart(imagePart);
+            ImagePart iPart = newSlidePart.AddImagePart(imagePartType);
             // The image bytes are copied from the Word part's stream into the new image part. The
             // image part is added before the template XML is written, and its id is filled in
             // later.
@@ -596,10 +596,10 @@ namespace Demo04
             titleNode.ParentNode.ParentNode.ParentNode.SelectSingleNode(@"p:txBody//a:t", nsManager).InnerText = slideTitle;
 
             // Set list items
-            titleNode = tempSlideXmlDoc.SelectSingleNode("//p:sp/p:nvSpPr/p:cNvPr[@name='Content Placeholder 2']", nsManager);
+            XmlNode placeholderNode = tempSlideXmlDoc.SelectSingleNode("//p:sp/p:nvSpPr/p:cNvPr[@name='Content Placeholder 2']", nsManager);
             // The body shape is found by the cNvPr name it has in ListSlide.xml. Renaming that
             // shape in the template breaks this lookup.
-            XmlNode contentNode = titleNode.ParentNode.ParentNode.SelectSingleNode("p:txBody", nsManager);
+            XmlNode contentNode = placeholderNode.ParentNode.ParentNode.SelectSingleNode("p:txBody", nsManager);
             foreach (listNode litem in listText)
             {
                 using (XmlWriter xw = contentNode.CreateNavigator().AppendChild())
