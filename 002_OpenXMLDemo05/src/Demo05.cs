@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 //package to process Open XML OPC Packages
@@ -135,20 +136,17 @@ namespace OpenXML_Demo05
         /// <param name="xlsx">Will return Excell documents</param>
         /// <param name="subfolder">True to also search subfolders, false if not</param>
         /// <returns></returns>
-        public static System.Collections.Generic.List<FileInfo> _getFiles(
+        public static List<FileInfo> _getFiles(
             DirectoryInfo dir, bool docx, bool pptx, bool xlsx, bool subfolder)
         {
-            System.Collections.Generic.List<FileInfo> fileList = new System.Collections.Generic.List<FileInfo>();
-            fileList.Clear();
+            List<FileInfo> fileList = new List<FileInfo>();
             // Subfolders are gathered first, so files from deeper folders come before the current
             // folder's own files in the result.
             if (subfolder)
             {
                 foreach (DirectoryInfo subDir in dir.GetDirectories())
                 {
-                    System.Collections.Generic.List<System.IO.FileInfo> subDirList;
-                    subDirList = _getFiles(subDir, docx, pptx, xlsx, subfolder);
-                    foreach (System.IO.FileInfo file in subDirList)
+                    foreach (FileInfo file in _getFiles(subDir, docx, pptx, xlsx, subfolder))
                     {
                         fileList.Add(file);
                     }
@@ -187,9 +185,9 @@ namespace OpenXML_Demo05
             // A target starting with "/" is already a path from the package root.
             if (targetUri.StartsWith("/"))
             { return new Uri(targetUri, UriKind.Relative); }
-            System.String fileName = targetUri.Substring(targetUri.LastIndexOf("/") + 1);
+            string fileName = targetUri.Substring(targetUri.LastIndexOf("/") + 1);
 
-            System.String partPath = targetUri.Substring(0, targetUri.LastIndexOf("/") + 1);
+            string partPath = targetUri.Substring(0, targetUri.LastIndexOf("/") + 1);
 
             // Each leading "../" strips one folder from the source folder. For example, source
             // "/word/document.xml" with target "../media/img.png" gives source folder "/word",
