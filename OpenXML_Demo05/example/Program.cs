@@ -7,7 +7,7 @@ using OpenXML_Demo05;
 // and first image.
 if (args.Length != 1)
 {
-    Console.WriteLine("usage: dotnet run --project 002_OpenXMLDemo05/example -- FOLDER");
+    Console.WriteLine("usage: dotnet run --project OpenXML_Demo05/example -- FOLDER");
     return 1;
 }
 const string officeRelationships = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/";

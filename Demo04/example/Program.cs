@@ -5,7 +5,7 @@ using Demo04;
 // Turns a Word document into a PowerPoint deck, built from the templates copied beside this program.
 if (args.Length != 2)
 {
-    Console.WriteLine("usage: dotnet run --project 001_Demo04/example -- input.docx output.pptx");
+    Console.WriteLine("usage: dotnet run --project Demo04/example -- input.docx output.pptx");
     return 1;
 }
 string templates = Path.Combine(AppContext.BaseDirectory, "templates") + Path.DirectorySeparatorChar;
